@@ -85,7 +85,7 @@ public class PaymentGateway_BackOfficeRequest : LORVETRO.BasePageUI
             string strSQL = "Exec stp_InsertBOPGRequest '"+SqlQuote(strRefNo)+"','"+SqlQuote(strClientCode)+"','"+SqlQuote(strAmount)+"','"+SqlQuote(strBankRefNo)+"','"+SqlQuote(strProductType)+"','"+SqlQuote(strSessionId)+"','"+SqlQuote(strSegmentId)+"'";
             df.ExecuteQuery(strSQL, ref RowsAffected, ref ErrorMessage);
             df.CloseConnection();
-            if(RowsAffected==0)
+            if(RowsAffected > 0)
 	        {
                 LORVETRO.LogWriter.WriteLog(@"PaymentGateway_BackOfficeRequest" ,"InsertBackOfficeRequest", "Request record inserted into database successfully for BackOffice", "PG");
 	        }
