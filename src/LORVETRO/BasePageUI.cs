@@ -1,0 +1,6 @@
+namespace LORVETRO
+{
+    public class BasePageUI : System.Web.UI.Page
+    {
+    }
+}
