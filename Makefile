@@ -11,7 +11,7 @@ start: src/bin/PaymentGateway.dll
 	createdb $(DB) 2>/dev/null && psql -q -d $(DB) -f db/schema.sql || true
 	$(call run,sqlserver,python3 stubs/sqlserver.py $(DB))
 	$(call run,fastcgi,fastcgi-mono-server4 --applications=/:src --socket=tcp:127.0.0.1:9000)
-	nginx -p $(CURDIR)/ -c nginx.conf -s reload 2>/dev/null || nginx -p $(CURDIR)/ -c nginx.conf
+	kill -0 $$(cat logs/nginx.pid 2>/dev/null) 2>/dev/null || nginx -p $(CURDIR)/ -c nginx.conf
 
 test: start
 	tests/run.sh
