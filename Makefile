@@ -16,5 +16,3 @@ start: src/bin/PaymentGateway.dll
 
 test: start
 	tests/run.sh
-
-.PHONY: start test

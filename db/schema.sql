@@ -1,8 +1,7 @@
 CREATE SEQUENCE bo_serial_no;
 
 CREATE TABLE bo_pg_request (
-    RefNo text, ClientCode text, Amount text, BankRefNo text, ProductType text, SessionId text, SegmentId text,
-    CreatedAt timestamp DEFAULT now()
+    RefNo text, ClientCode text, Amount text, BankRefNo text, ProductType text, SessionId text, SegmentId text
 );
 
 CREATE FUNCTION stp_GetBOSerialNo() RETURNS bigint LANGUAGE sql

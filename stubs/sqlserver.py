@@ -2,10 +2,8 @@
 # Stand-in for SQL Server: speaks the TDS that SqlClient uses here and hands each statement to PostgreSQL through psql.
 import re, socketserver, struct, subprocess, sys
 
-
 def done(count):
     return struct.pack('<BHHQ', 0xFD, 0x10, 0, count)
-
 
 def answer(kind, payload):
     if kind == 0x12:
@@ -23,7 +21,6 @@ def answer(kind, payload):
         reply += struct.pack('<BH', 0xD1, len(value)) + value
     return reply + done(len(rows))
 
-
 class Handler(socketserver.StreamRequestHandler):
     def handle(self):
         while True:
@@ -36,7 +33,6 @@ class Handler(socketserver.StreamRequestHandler):
                 payload += self.rfile.read(length - 8)
             reply = answer(kind, payload)
             self.wfile.write(struct.pack('>BBHHBB', 4, 1, len(reply) + 8, 0, 1, 0) + reply)
-
 
 socketserver.ThreadingTCPServer.allow_reuse_address = True
 socketserver.ThreadingTCPServer(('127.0.0.1', 1433), Handler).serve_forever()

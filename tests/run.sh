@@ -17,7 +17,7 @@ ok "first XML"
 page 'ClientCode=O%27Brien&SessionId=S2&ProductType=FO&SegmentId=2&Amount=7&BankRefNo=B2'; b=$refno
 [[ $b == $((a + 1)) && $xml == "$(bo "O'Brien" S2 FO 7 $b 2 B2)" ]]
 ok "second XML with the next RefrenceNo"
-rows=$(psql -qtAX -d paymentgateway -c "SELECT RefNo, ClientCode, Amount, BankRefNo, ProductType, SessionId, SegmentId FROM bo_pg_request WHERE RefNo IN ('$a', '$b') ORDER BY 1")
+rows=$(psql -qtAX -d paymentgateway -c "SELECT RefNo, ClientCode, Amount, BankRefNo, ProductType, SessionId, SegmentId FROM bo_pg_request WHERE RefNo IN ('$a', '$b') ORDER BY RefNo::int")
 [[ $rows == "$a|C1|100.50|B1|EQ|S1|1"$'\n'"$b|O'Brien|7|B2|FO|S2|2" ]]
 ok "both rows stored as typed"
 new_log | grep -q "inserted into database successfully" && new_log | grep -q "Request sent to BackOffice"

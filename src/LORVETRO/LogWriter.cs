@@ -11,10 +11,9 @@ namespace LORVETRO
 
         public static void WriteLog(string strClassName, string strMethodName, string strMessage, string strModule)
         {
-            string strFolder = Path.Combine(HttpRuntime.AppDomainAppPath, ConfigurationManager.AppSettings["LOG_PATH"]);
             lock (fileLock)
             {
-                File.AppendAllText(Path.Combine(strFolder, strModule + ".log"), DateTime.Now + "\t" + strClassName + "\t" + strMethodName + "\t" + strMessage + Environment.NewLine);
+                File.AppendAllText(Path.Combine(HttpRuntime.AppDomainAppPath, ConfigurationManager.AppSettings["LOG_PATH"], strModule + ".log"), DateTime.Now + "\t" + strClassName + "\t" + strMethodName + "\t" + strMessage + Environment.NewLine);
             }
         }
     }
