@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -57,11 +58,11 @@ public class PaymentGateway_BackOfficeRequest : LORVETRO.BasePageUI
 	    string strBO;
         try
 	    {
-		    strBO="<ClientCode>" + strClientCode + "</ClientCode>" + "<SessionId>" + strSessionId + "</SessionId>" + 
-            "<ProductType>" + strProductType + "</ProductType>" + "<Amount>" + strAmount + "</Amount>" +
+		    strBO="<ClientCode>" + SecurityElement.Escape(strClientCode) + "</ClientCode>" + "<SessionId>" + SecurityElement.Escape(strSessionId) + "</SessionId>" + 
+            "<ProductType>" + SecurityElement.Escape(strProductType) + "</ProductType>" + "<Amount>" + SecurityElement.Escape(strAmount) + "</Amount>" +
             "<RefrenceNo>" + strRefNo + "</RefrenceNo>" +
-            "<SegmentId>" + strSegmentId + "</SegmentId>" +
-            "<BankRefNo>" + strBankRefNo + "</BankRefNo>";
+            "<SegmentId>" + SecurityElement.Escape(strSegmentId) + "</SegmentId>" +
+            "<BankRefNo>" + SecurityElement.Escape(strBankRefNo) + "</BankRefNo>";
             LORVETRO.LogWriter.WriteLog(@"PaymentGateway_BackOfficeRequest" ,"Page_Load", strBO, "PG");
 		    return strBO;
 	    }
