@@ -22,6 +22,8 @@ rows=$(psql -qtAX -d paymentgateway -c "SELECT RefNo, ClientCode, Amount, BankRe
 ok "both rows stored as typed"
 new_log | grep -q "inserted into database successfully" && new_log | grep -q "Request sent to BackOffice"
 ok "log"
+[[ -z $(ss -Htn state established sport = :1433) ]]
+ok "connections closed"
 
 kill "$(cat logs/sqlserver.pid)" && rm logs/sqlserver.pid
 lines=$(wc -l < logs/PG.log)

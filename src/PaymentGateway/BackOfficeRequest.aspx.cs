@@ -34,6 +34,7 @@ public class PaymentGateway_BackOfficeRequest : LORVETRO.BasePageUI
                 string BankRefNo=Request.QueryString["BankRefNo"];
                 string strSQL = "Exec stp_GetBOSerialNo";
                 string RefNo = df.ExecuteScalar(strSQL, ref RowsAffected, ref ErrorMessage).ToString();
+                df.CloseConnection();
 
                 XML.Value = BackOfficeRequest(ClientCode,SessionId,ProductType,SegmentId,RefNo,Amount,BankRefNo);
 
