@@ -44,7 +44,7 @@ public class PaymentGateway_BackOfficeRequest : LORVETRO.BasePageUI
         }
         catch (Exception ex)
         {
-            LORVETRO.LogWriter.WriteLog(@"PaymentGateway_BackOfficeRequest" ,"Page_Load", ex.Message.ToString(), "PG");
+            LORVETRO.LogWriter.WriteLog(@"PaymentGateway_BackOfficeRequest" ,"Page_Load", ex.Message, "PG");
         }
         finally
         {
