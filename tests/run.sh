@@ -4,7 +4,7 @@ passed=0 failed=0
 ok() { if [ $? = 0 ]; then passed=$((passed + 1)); else failed=$((failed + 1)); echo "FAIL: $1"; fi; }
 page() {
   html=$(curl -s -w '%{http_code}' --retry 30 --retry-delay 1 --retry-connrefused "http://127.0.0.1:8080/PaymentGateway/BackOfficeRequest.aspx?$1")
-  xml=$(sed -n 's/.*id="XML" type="hidden" value="\([^"]*\)".*/\1/p' <<<"$html" | sed "s/&lt;/</g; s/&#39;/'/g; s/&amp;/\&/g")
+  xml=$(sed -n 's/.*id="XML" type="hidden" value="\([^"]*\)".*/\1/p' <<<"$html" | sed "s/&lt;/</g; s/&amp;/\&/g")
   refno=${xml#*<RefrenceNo>} refno=${refno%%<*}
 }
 bo() { echo "<ClientCode>$1</ClientCode><SessionId>$2</SessionId><ProductType>$3</ProductType><Amount>$4</Amount><RefrenceNo>$5</RefrenceNo><SegmentId>$6</SegmentId><BankRefNo>$7</BankRefNo>"; }
